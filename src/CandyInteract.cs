@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class CandyInteract : Interactable
+{
+    // The ant that claimed this candy, if any.
+    public AntInteract ant;
+
+    /// <summary>
+    /// Grabbed by the demon: the only way candyCount grows.
+    /// </summary>
+    public override void Interact()
+    {
+        base.Interact();
+        SamhainManager.instance.candyCount++;
+        Destroy(gameObject);
+    }
+
+    public void EatCandy()
+    {
+        Destroy(gameObject);
+    }
+}
