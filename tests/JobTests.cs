@@ -180,24 +180,25 @@ public class JobTests
 		Assert.True(at == Object.FindObjectsOfType<candyBomb>().Single().transform.position);
 	}
 
-	[Theory]
-	[InlineData(1)]
-	[InlineData(2)]
-	[InlineData(3)]
-	[InlineData(4)]
-	[InlineData(5)]
-	public void CandyBurstSpawnsCandyNumberLessThreeToPlusTwo(int seed)
+	[Fact]
+	public void CandyBurstSpawnsCandyNumberLessThreeToPlusTwo()
 	{
 		// interactType 3 runs ActionDone at once, with no animation.
-		Random.InitState(seed);
 		Scene.pumpkin.interactType = 3;
 		Scene.AimAt(Scene.pumpkin);
-		int before = Object.FindObjectsOfType<CandyInteract>().Length;
 		Scene.Click("Fire1");
 		Assert.True(Scene.pumpkin == null);
 		Assert.False(Scene.arms.GetComponent<Animator>().GetBool("hex"));
-		Scene.Frame();
-		Assert.InRange(Object.FindObjectsOfType<CandyInteract>().Length - before, 3, 8);
+		var counts = new System.Collections.Generic.HashSet<int>();
+		for (int burst = 0; burst < 60; burst++)
+		{
+			int before = Object.FindObjectsOfType<CandyInteract>().Length;
+			if (burst > 0)
+				Object.Instantiate(Object.FindObjectsOfType<candyBomb>()[0].gameObject, Vector3.zero, Quaternion.identity);
+			Scene.Frame();
+			counts.Add(Object.FindObjectsOfType<CandyInteract>().Length - before);
+		}
+		Assert.Equal(new[] { 3, 4, 5, 6, 7, 8 }, counts.OrderBy(n => n));
 	}
 
 	[Fact]
@@ -221,6 +222,11 @@ public class JobTests
 		foreach (var ant in Scene.ants)
 			Assert.InRange(Vector3.Distance(ant.transform.position, Scene.move.transform.position), 0.4f, 1.6f);
 		Scene.WalkTo(Vector3.zero, 0.2f);
+		// Out of reach, it follows for the rest of 2 x antTimer, waits antTimer, then walks home.
+		Assert.True(animator.GetBool("isWalking"));
+		Assert.True(Until(() => !animator.GetBool("isWalking"), 8));
+		Assert.True(Vector3.Distance(first.transform.position, new Vector3(4, 0, 6)) > 1);
+		Assert.False(Until(() => animator.GetBool("isWalking"), 3.5f));
 		Assert.True(Until(() => Vector3.Distance(first.transform.position, new Vector3(4, 0, 6)) <= 0.25f, 16));
 		Scene.Frame();
 		Assert.False(Source(first).isPlaying);
@@ -271,6 +277,7 @@ public class JobTests
 		Assert.True(goat.GetComponent<Animator>().GetBool("jump"));
 		Assert.Equal("goatBleat", goat.sources[0].clip.name);
 		Assert.Equal("hoofStep", goat.sources[1].clip.name);
+		Assert.True(goat.sources[1].isPlaying);
 	}
 
 	[Fact]
