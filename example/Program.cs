@@ -26,8 +26,6 @@ public static class Program
 
 	static string Played(AudioSource source) => source.clip == null ? "nothing" : $"'{source.clip.name}' at pitch {source.pitch:F2}";
 
-	static float Turned(Quaternion from) => MathF.Acos(Math.Min(1, Vector3.Dot(from * Vector3.forward, Scene.look.transform.forward))) * Mathf.Rad2Deg;
-
 	static string Quote(string text) => text.Replace("\n", "\n      ");
 
 	public static void Main()
@@ -64,11 +62,11 @@ public static class Program
 		Say($"Mouse X 1 for 0.5 s turns the player to yaw {player.eulerAngles.y:F1}");
 		Scene.Hold("Mouse Y", 50, 1);
 		Say($"Mouse Y 50 for 1 s pitches the camera up to {360 - Scene.look.transform.localRotation.eulerAngles.x:F1} degrees, held at half of clampInDegrees.y 180");
-		var facing = Scene.look.transform.rotation;
+		float yaw = player.eulerAngles.y;
 		Scene.look.LookOff();
 		Scene.Wait(1.5f);
 		Scene.Hold("Mouse X", 1, 0.5f);
-		Say($"after LookOff, Mouse X 1 for 0.5 s turns the view by {Turned(facing):F2} degrees");
+		Say($"after LookOff, Mouse X 1 for 0.5 s turns the player by {Math.Abs(player.eulerAngles.y - yaw):F2} degrees");
 		Scene.look.LookOn();
 		Scene.Wait(1.5f);
 		Scene.Hold("Mouse X", 1, 0.5f);
@@ -187,7 +185,7 @@ public static class Program
 		start = Time.time;
 		while (Vector3.Distance(first.transform.position, new Vector3(4, 0, 6)) > 0.25f)
 			Scene.Frame();
-		Say($"the player walks away; the first ant follows for the rest of 2 x antTimer, waits antTimer, then walks home: there after {Time.time - start:F1} s, playing {Played(first.GetComponent<AudioSource>())} (idle: {!first.GetComponent<AudioSource>().isPlaying})");
+		Say($"the player walks away; the first ant follows for the rest of 2 x antTimer, waits antTimer, then walks home: there after {Time.time - start:F1} s, and IdleSound stopped its walking sound ({!first.GetComponent<AudioSource>().isPlaying})");
 
 		Job("10. Bubble");
 		var bubbleSource = Scene.bubble.GetComponent<AudioSource>();
