@@ -139,6 +139,14 @@ public class AntInteract : Interactable
     {
         ant.SetDestination(transform.position);
         dead = true;
+        // Release any candy it claimed, so another ant may eat it.
+        foreach (CandyInteract candy in FindObjectsOfType<CandyInteract>())
+        {
+            if (candy.ant == this)
+            {
+                candy.ant = null;
+            }
+        }
     }
 
     void ResetActivity ()
@@ -173,7 +181,7 @@ public class AntInteract : Interactable
     }
 
 	/// <summary>
-	/// The first ant to claim a candy keeps it. Any other ant drops it from its list and moves on.
+	/// The first ant to claim a candy keeps it until it dies. Any other ant drops it from its list and moves on.
 	/// </summary>
 	void MoveToCandy(Transform candy) {
 		// Set as owner of this candy

@@ -155,6 +155,23 @@ public class JobTests
 	}
 
 	[Fact]
+	public void PunchingTheCandysOwnerLetsAnotherAntEatIt()
+	{
+		Assert.Same(Scene.ants[0], Scene.antCandy.ant);
+		Scene.WalkTo(Scene.ants[0].transform.position, 2.5f);
+		Assert.True(Scene.AimAt(Scene.ants[0]));
+		Scene.Click("Fire1");
+		// The candy rolls out of reach and back: the other ant takes it up.
+		var at = Scene.antCandy.transform.position;
+		Scene.antCandy.transform.position = at + new Vector3(0, 0, 10);
+		Scene.Frame();
+		Scene.antCandy.transform.position = at;
+		Scene.Frame();
+		Assert.Same(Scene.ants[1], Scene.antCandy.ant);
+		Assert.True(Until(() => Scene.antCandy == null, 8));
+	}
+
+	[Fact]
 	public void HexAPumpkinOnlyWithHexAbility()
 	{
 		var arms = Scene.arms.GetComponent<Animator>();
