@@ -12,6 +12,11 @@ public class CandyInteract : Interactable
     {
         base.Interact();
         SamhainManager.instance.candyCount++;
+        // The ant heading for it plans again.
+        if (ant != null)
+        {
+            ant.RemoveCandy(transform);
+        }
         Destroy(gameObject);
     }
 

@@ -172,6 +172,18 @@ public class JobTests
 	}
 
 	[Fact]
+	public void GrabbingAnAntsCandyMakesItPlanAgain()
+	{
+		var animator = Scene.ants[0].GetComponent<Animator>();
+		Scene.WalkTo(Scene.antCandy.transform.position, 1.5f);
+		Assert.True(Scene.AimAt(Scene.antCandy));
+		Scene.Click("Fire1");
+		Assert.True(Scene.antCandy == null);
+		Assert.False(animator.GetBool("isEating"));
+		Assert.False(Until(() => animator.GetBool("isEating"), 6));
+	}
+
+	[Fact]
 	public void HexAPumpkinOnlyWithHexAbility()
 	{
 		var arms = Scene.arms.GetComponent<Animator>();
