@@ -130,7 +130,7 @@ public class AntInteract : Interactable
         // Rounds to one decimal: 1.23 * 10 = 12.3, rounded to 12, divided by 10 gives 1.2. Stop
         // distance is 0.5-1.5 and speed is 0.5-0.8.
         stopDistance = Mathf.Round(Random.Range(0.5f, 1.5f) * 10) / 10;
-        ant.speed = Mathf.Round(Random.Range(0.5f, 0.8f) * 10) / 10; ;
+        ant.speed = Mathf.Round(Random.Range(0.5f, 0.8f) * 10) / 10;
         antAnimator.SetFloat("walkSpeed", ant.speed * 2);
         ResetActivity();
     }
